@@ -9,7 +9,7 @@ namespace UnityEngine {
         public static readonly List<GameObject> objects = new List<GameObject>();
         public static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         public static string scene;
-        public static int frame;
+        internal static int frame;
         internal static readonly List<Object> destroyed = new List<Object>();
         internal static string next;
         private static bool loading;
@@ -57,7 +57,10 @@ namespace UnityEngine {
         }
 
         internal static void Wake() {
-            foreach (MonoBehaviour script in loading ? new List<MonoBehaviour>() : Scripts().Where(s => !s.awake)) {
+            if (loading) {
+                return;
+            }
+            foreach (MonoBehaviour script in Scripts().Where(s => !s.awake)) {
                 script.awake = true;
                 script.Call("Awake");
             }

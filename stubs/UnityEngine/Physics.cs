@@ -17,7 +17,7 @@ namespace UnityEngine {
     }
 
     [Flags]
-    public enum RigidbodyConstraints { None = 0, FreezePosition = 1, FreezeRotation = 2 }
+    public enum RigidbodyConstraints { FreezePosition = 1, FreezeRotation = 2 }
 
     public class Rigidbody : Component {
         public Vector3 velocity;
