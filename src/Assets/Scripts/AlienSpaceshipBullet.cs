@@ -11,8 +11,7 @@ public class AlienSpaceshipBullet : MonoBehaviour {
         rigidBody = GetComponent<Rigidbody2D>();
         player = FindObjectOfType<PlayerSpaceship>();
 
-        Vector2 movement = (player.transform.position - transform.position).normalized * speed;
-        rigidBody.velocity = movement;
+        rigidBody.velocity = (player.transform.position - transform.position).normalized * speed;
 
         StartCoroutine("DestroyBullet");
     }

@@ -46,7 +46,7 @@ public class DialogueManager : MonoBehaviour {
     IEnumerator TypeSentence(string sentence) {
         dialogueText.text = "";
         foreach (char letter in sentence.ToCharArray()) {
-            dialogueText.text += letter.ToString();
+            dialogueText.text += letter;
             yield return null;
         }
     }

@@ -9,8 +9,7 @@ public class PlayerSpaceshipBullet : MonoBehaviour {
     private void Start() {
         rigidBody = GetComponent<Rigidbody2D>();
 
-        Vector2 movement = Vector2.right * speed;
-        rigidBody.velocity = movement;
+        rigidBody.velocity = Vector2.right * speed;
 
         StartCoroutine("DestroyBullet");
     }
