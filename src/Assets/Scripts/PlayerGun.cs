@@ -19,7 +19,7 @@ public class PlayerGun : MonoBehaviour {
     [SerializeField]
     private Text ammunitionText;
 
-    private Vector3 mousePosition;
+    private Vector3 mouseDirection;
     private float angle;
 
     private void Start() {
@@ -30,8 +30,8 @@ public class PlayerGun : MonoBehaviour {
     private void Update() {
         if (Time.timeScale != 0) {
             if (playerController.alive) {
-                mousePosition = (cam.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 1.7f)) - gun.position).normalized;
-                angle = Mathf.Atan2(mousePosition.y, mousePosition.x) * Mathf.Rad2Deg;
+                mouseDirection = (cam.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 1.7f)) - gun.position).normalized;
+                angle = Mathf.Atan2(mouseDirection.y, mouseDirection.x) * Mathf.Rad2Deg;
                 gun.rotation = Quaternion.Euler(45, 0, angle);
 
                 Vector3 localScale = Vector3.one;

@@ -9,10 +9,10 @@ public class PlayerGunBullet : MonoBehaviour {
     private void Start() {
         rigidBody = GetComponent<Rigidbody>();
 
-        Vector3 mousePosition = (Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 1.7f)) - transform.position).normalized;
-        rigidBody.velocity = (Vector2)mousePosition * speed;
+        Vector3 mouseDirection = (Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 1.7f)) - transform.position).normalized;
+        rigidBody.velocity = (Vector2)mouseDirection * speed;
 
-        float angle = Mathf.Atan2(mousePosition.y, mousePosition.x) * Mathf.Rad2Deg;
+        float angle = Mathf.Atan2(mouseDirection.y, mouseDirection.x) * Mathf.Rad2Deg;
         transform.rotation = Quaternion.Euler(45, 0, angle);
 
         StartCoroutine("DestroyBullet");
