@@ -15,7 +15,7 @@ public class AlienSpaceship : MonoBehaviour {
     private float minY = -0.5f;
     private float maxY = 0.3f;
 
-    private bool time;
+    private bool moveVertically;
     private int movement;
 
     [SerializeField]
@@ -37,11 +37,11 @@ public class AlienSpaceship : MonoBehaviour {
                 Instantiate(bullet, firePoint.position, firePoint.rotation);
             }
             if (nextMoveTime < Time.time) {
-                time = !time;
+                moveVertically = !moveVertically;
                 nextMoveTime = Time.time + moveRate;
                 movement = Random.Range(-1, 2);
             }
-            if (time) {
+            if (moveVertically) {
                 transform.position = new Vector2(transform.position.x + (0.25f * Time.deltaTime), Mathf.Clamp(transform.position.y, minY, maxY) + (0.75f * movement * Time.deltaTime));
             } else {
                 transform.position = new Vector2(transform.position.x + (0.25f * Time.deltaTime), transform.position.y);
