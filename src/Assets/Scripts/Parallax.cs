@@ -15,14 +15,14 @@ public class Parallax : MonoBehaviour {
     }
 
     void Update() {
-        float temp = cam.transform.position.x * (1 - parallaxEffect);
+        float relativeCameraX = cam.transform.position.x * (1 - parallaxEffect);
         float distance = cam.transform.position.x * parallaxEffect;
 
         transform.position = new Vector3(startPos + distance, transform.position.y, transform.position.z);
 
-        if (temp > startPos + length) {
+        if (relativeCameraX > startPos + length) {
             startPos += length;
-        } else if (temp < startPos - length) {
+        } else if (relativeCameraX < startPos - length) {
             startPos -= length;
         }
     }
